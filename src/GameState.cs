@@ -1,0 +1,10 @@
+public enum GameState
+{
+	MainMenu,
+	SelectLevel,
+	Playing,
+	Finish,
+	Failed,
+	Hint,
+	RateUs
+}
