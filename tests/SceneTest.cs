@@ -36,7 +36,11 @@ public abstract class SceneTest : IDisposable
 		PlayerPrefs.SetInt("levelInfo__" + (number - 1), 0);
 		Launch();
 		Scene.Click("Play");
-		Scene.Click(number.ToString());
+		if (!Scene.Click(number.ToString()))
+		{
+			Scene.Click("Next page");
+			Scene.Click(number.ToString());
+		}
 		return Scene;
 	}
 
