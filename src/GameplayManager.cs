@@ -367,16 +367,18 @@ public class GameplayManager : Singleton<GameplayManager>
 
 	public void UndoButton()
 	{
-		// Each step restores every block to its saved position and turn count, and brings back
-		// blocks that had left the board.
+		// Each step puts back the blocks that were on the board before the last move, at their
+		// saved positions, and the turn count from then.
 		if (undoHistoryList.Count > 0)
 		{
 			int lastIndex = undoHistoryList.Count - 1;
 			foreach (BlockController blockController in Singleton<GameField>.Instance.observerObjects)
 			{
 				int id = blockController.GetInstanceID();
-				// Positions are keyed by instance ID, so a block missing from the snapshot throws
-				// KeyNotFoundException.
+				// Positions are keyed by instance ID; a block missing from the snapshot had already
+				// left the board and stays off it.
+				if (!undoHistoryList[lastIndex].savedTransformDatas.ContainsKey(id))
+					continue;
 				blockController.transform.position = undoHistoryList[lastIndex].savedTransformDatas[id];
 				blockController.onBoard = true;
 				blockController.gameObject.SetActive(true);
@@ -431,7 +433,7 @@ public class GameplayManager : Singleton<GameplayManager>
 		turnCountText.text = "Turns " + Singleton<GameField>.Instance.currentTurn + "/" + Singleton<GameField>.Instance.totalTurn;
 	}
 	/// <summary>
-	/// Saves one snapshot of all block positions before a move; undo pops them in reverse order.
+	/// Saves one snapshot of the on-board block positions before a move; undo pops them in reverse order.
 	/// </summary>
 	public void WriteInHistory()
 	{
@@ -440,7 +442,8 @@ public class GameplayManager : Singleton<GameplayManager>
 		Dictionary<int, Vector3> temporaryList = new Dictionary<int, Vector3>();
 		foreach (BlockController blockController in Singleton<GameField>.Instance.observerObjects)
 		{
-			temporaryList.Add(blockController.GetInstanceID(), blockController.transform.position);
+			if (blockController.onBoard)
+				temporaryList.Add(blockController.GetInstanceID(), blockController.transform.position);
 		}
 		undoHistoryList.Add(new UndoData { savedTransformDatas = temporaryList, countTurn = Singleton<GameField>.Instance.currentTurn });
 	}
