@@ -66,7 +66,7 @@ public class MusicManager : SingletonPrefab<MusicManager>
 
     private IEnumerator FadeAudio(float time, Fade fadeType)
     {
-        float start = fadeType == Fade.In ? 0f : GetVolumeMusic();
+        float start = fadeType == Fade.In ? 0f : currentAudoSourceMusic.volume;
         float end = fadeType == Fade.In ? GetVolumeMusic() : 0f;
         float i = 0f;
         // With time 1 the lerp moves from start to end over about one second of scaled time.
