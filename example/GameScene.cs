@@ -17,7 +17,7 @@ public class GameScene
 {
 	/// <summary>Where Levels.WriteHint writes the levels, relative to the repo root.</summary>
 	public const string LevelsFile = "Assets/MoveTheBox/Levels/ScriptObj/serializableObj.txt";
-	public const float SecondsPerCommand = 3f;
+	const float SecondsPerCommand = 3f;
 	GameObject canvas;
 
 	public static GameScene Build(bool testMode, bool godmode)
