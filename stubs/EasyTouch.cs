@@ -11,7 +11,6 @@ public class EasyTouch : MonoBehaviour
 {
 	public enum SwipeType
 	{
-		None,
 		Left,
 		Right,
 		Up,
@@ -20,7 +19,6 @@ public class EasyTouch : MonoBehaviour
 
 	public enum GestureType
 	{
-		None,
 		Swipe,
 	}
 

@@ -18,7 +18,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None,
 		Escape,
 		K,
 	}
@@ -26,10 +25,6 @@ namespace UnityEngine
 	public enum TouchPhase
 	{
 		Began,
-		Moved,
-		Stationary,
-		Ended,
-		Canceled,
 	}
 
 	/// <summary>Input as the start program feeds it: the pointer, its button, and key releases.</summary>
