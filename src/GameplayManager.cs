@@ -125,6 +125,7 @@ public class GameplayManager : Singleton<GameplayManager>
 		losePanel.SetActive(false);
 		hintPopupPanel.SetActive(false);
 		completeGamePanel.SetActive(false);
+		Singleton<HowToPlayManager>.Instance.HideAllWindow();
 	}
 
 	private void OpenMainMenu()

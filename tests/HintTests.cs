@@ -77,15 +77,19 @@ public class HintTests : SceneTest
 	}
 
 	[Fact]
-	public void HowToPlayShowsEachTimeItsLevelStartsAndItsButtonHidesIt()
+	public void HowToPlayShowsEachTimeItsLevelStartsAndHidesOnItsButtonOrLeavingTheLevel()
 	{
 		Play(1).Click("Got it");
 		Assert.DoesNotContain("HowToPlay", Screen);
 		Assert.Equal(GameState.Playing, Singleton<GameplayManager>.Instance.gameState);
 		Scene.Click("Reload");
 		Assert.Contains("HowToPlay", Screen);
-		Scene.Click("Got it");
-		Play(2);
+		Scene.Click("Home");
+		Assert.DoesNotContain("HowToPlay", Screen);
+		Scene.Click("1");
+		Scene.Swipe(5, 9, "left");
+		Assert.DoesNotContain("HowToPlay", Screen);
+		Scene.Click("Next");
 		Assert.DoesNotContain("HowToPlay", Screen);
 	}
 
