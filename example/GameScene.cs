@@ -118,7 +118,7 @@ public class GameScene
 		Button(game.finishPanel, "Home", game.GoHome);
 		game.completeGamePanel = Panel(canvas, "CompleteGame");
 		Label(game.completeGamePanel, "Title", "All levels complete");
-		Button(game.completeGamePanel, "Resume", game.ResumeGame);
+		Button(game.completeGamePanel, "Resume", game.ResumeGame).onClick.AddListener(() => game.completeGamePanel.SetActive(false));
 		Button(game.completeGamePanel, "Home", game.GoHome);
 		game.losePanel = Panel(canvas, "Lose");
 		game.doneButtonLosePopup = Button(game.losePanel, "Done", null);

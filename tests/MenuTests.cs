@@ -62,6 +62,7 @@ public class MenuTests : SceneTest
 		Play(4).Swipe(3, 9, "up");
 		Scene.Click("Resume");
 		Assert.Contains("InGameMenu", Screen);
+		Assert.DoesNotContain("CompleteGame", Screen);
 		Assert.Equal(GameState.Playing, Singleton<GameplayManager>.Instance.gameState);
 		Assert.Equal(1f, Time.timeScale);
 	}
