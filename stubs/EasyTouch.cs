@@ -28,7 +28,7 @@ public class EasyTouch : MonoBehaviour
 	public static event SwipeHandler On_SwipeEnd;
 
 	/// <summary>Pixels the pressed pointer must move before a swipe starts.</summary>
-	public float swipeThreshold = 10f;
+	const float SwipeThreshold = 10f;
 	Vector2 startPosition;
 	bool pressed;
 	bool swiping;
@@ -44,7 +44,7 @@ public class EasyTouch : MonoBehaviour
 				swiping = false;
 				startPosition = position;
 			}
-			else if (!swiping && (position - startPosition).magnitude > swipeThreshold)
+			else if (!swiping && (position - startPosition).magnitude > SwipeThreshold)
 			{
 				swiping = true;
 				On_SwipeStart?.Invoke(new Gesture { swipe = Direction(position - startPosition) });

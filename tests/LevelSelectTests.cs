@@ -84,6 +84,7 @@ public class LevelSelectTests : SceneTest
 	public void FinishingTheLastLevelFirstShowsTheCompletionPanelAndReportsIt()
 	{
 		Play(4).Swipe(3, 9, "up");
+		Assert.Null(Row(9));
 		Assert.Contains("CompleteGame", Screen);
 		Assert.Contains("analytics: gameFinished", Output.ToString());
 

@@ -59,14 +59,6 @@ public class PlayTests : SceneTest
 	}
 
 	[Fact]
-	public void VerticalSwapClearsARowAndAColumnTogether()
-	{
-		Play(4).Swipe(3, 9, "up");
-		Assert.Null(Row(9));
-		Assert.Contains("CompleteGame", Screen);
-	}
-
-	[Fact]
 	public void ExplosionsComeFromThePoolAndGoBackWhenTheirClipEnds()
 	{
 		Play(1);
