@@ -25,8 +25,8 @@ public class CollidersOnCamera : MonoBehaviour
         rightCollider.name = "RightCollider";
         leftCollider.name = "LeftCollider";
 
-        // All walls are placed around the camera position read once here. Moving the camera later
-        // leaves them behind.
+        // All walls are placed around the camera position (or the inset field) read once here.
+        // Moving the camera later leaves them behind.
         cameraPos = Camera.main.transform.position;
 
         // A centered grid is framed from sizeGrid times cellsSize. Otherwise the field is the
@@ -68,21 +68,22 @@ public class CollidersOnCamera : MonoBehaviour
 
             screenSize.x = Vector2.Distance(new Vector2(startPostion.x, startPostion.y), new Vector2(endPosition.x, startPostion.y));
             screenSize.y = Vector2.Distance(new Vector2(startPostion.x, startPostion.y), new Vector2(startPostion.x, endPosition.y));
+            centerPos = (startPostion + endPosition) / 2f;
 
             rightCollider.transform.localScale = new Vector3(colDepth, screenSize.y, colDepth);
             // In this layout the side walls are raised by colDepth/2. The top wall's center is
             // colDepth above the edge. The bottom wall is centered on the lower edge, so half its
             // depth lies inside the field.
-            rightCollider.transform.position = new Vector3(cameraPos.x + screenSize.x / 2 + rightCollider.transform.localScale.x * 0.5f, cameraPos.y + colDepth / 2, zPosition);
+            rightCollider.transform.position = new Vector3(centerPos.x + screenSize.x / 2 + rightCollider.transform.localScale.x * 0.5f, centerPos.y + colDepth / 2, zPosition);
 
             leftCollider.transform.localScale = new Vector3(colDepth, screenSize.y, colDepth);
-            leftCollider.transform.position = new Vector3(cameraPos.x - screenSize.x / 2 - leftCollider.transform.localScale.x * 0.5f, cameraPos.y + colDepth / 2, zPosition);
+            leftCollider.transform.position = new Vector3(centerPos.x - screenSize.x / 2 - leftCollider.transform.localScale.x * 0.5f, centerPos.y + colDepth / 2, zPosition);
 
             topCollider.transform.localScale = new Vector3(screenSize.x, colDepth, colDepth);
-            topCollider.transform.position = new Vector3(cameraPos.x, cameraPos.y + screenSize.y / 2 + colDepth, zPosition);
+            topCollider.transform.position = new Vector3(centerPos.x, centerPos.y + screenSize.y / 2 + colDepth, zPosition);
 
             bottomCollider.transform.localScale = new Vector3(screenSize.x, colDepth, colDepth);
-            bottomCollider.transform.position = new Vector3(cameraPos.x, cameraPos.y - screenSize.y / 2, zPosition);
+            bottomCollider.transform.position = new Vector3(centerPos.x, centerPos.y - screenSize.y / 2, zPosition);
         }
     }
 
@@ -135,18 +136,19 @@ public class CollidersOnCamera : MonoBehaviour
 
             screenSize.x = Vector2.Distance(new Vector2(startPostion.x, startPostion.y), new Vector2(endPosition.x, startPostion.y));
             screenSize.y = Vector2.Distance(new Vector2(startPostion.x, startPostion.y), new Vector2(startPostion.x, endPosition.y));
+            centerPos = (startPostion + endPosition) / 2f;
 
             rightCollider.transform.localScale = new Vector3(colDepth, screenSize.y, colDepth);
-            rightCollider.transform.position = new Vector3(cameraPos.x + screenSize.x / 2 + rightCollider.transform.localScale.x * 0.5f, cameraPos.y + colDepth / 2, zPosition);
+            rightCollider.transform.position = new Vector3(centerPos.x + screenSize.x / 2 + rightCollider.transform.localScale.x * 0.5f, centerPos.y + colDepth / 2, zPosition);
 
             leftCollider.transform.localScale = new Vector3(colDepth, screenSize.y, colDepth);
-            leftCollider.transform.position = new Vector3(cameraPos.x - screenSize.x / 2 - leftCollider.transform.localScale.x * 0.5f, cameraPos.y + colDepth / 2, zPosition);
+            leftCollider.transform.position = new Vector3(centerPos.x - screenSize.x / 2 - leftCollider.transform.localScale.x * 0.5f, centerPos.y + colDepth / 2, zPosition);
 
             topCollider.transform.localScale = new Vector3(screenSize.x, colDepth, colDepth);
-            topCollider.transform.position = new Vector3(cameraPos.x, cameraPos.y + screenSize.y / 2 + colDepth, zPosition);
+            topCollider.transform.position = new Vector3(centerPos.x, centerPos.y + screenSize.y / 2 + colDepth, zPosition);
 
             bottomCollider.transform.localScale = new Vector3(screenSize.x, colDepth, colDepth);
-            bottomCollider.transform.position = new Vector3(cameraPos.x, cameraPos.y - screenSize.y / 2, zPosition);
+            bottomCollider.transform.position = new Vector3(centerPos.x, centerPos.y - screenSize.y / 2, zPosition);
         }
     }
 }

@@ -65,12 +65,12 @@ public class GameField : Singleton<GameField>
 			heightGrid = Vector2.Distance(new Vector2(startPostion.x, startPostion.y), new Vector2(startPostion.x, endPosition.y));
 			return;
 		}
-		// The grid spans the camera view inset by the offsets. centerPos stays at its default
-		// here, so GetBounds centres on it.
+		// The grid spans the camera view inset by the offsets; GetBounds centres on its middle.
 		Vector2 vector = Camera.main.ViewportToWorldPoint(new Vector3(0f, 1f));
 		Vector2 vector2 = Camera.main.ViewportToWorldPoint(new Vector3(1f, 0f));
 		startPostion = new Vector2(vector.x + offsetTopLeft.x, vector.y - offsetTopLeft.y);
 		endPosition = new Vector2(vector2.x - offsetBottomRight.x, vector2.y + offsetBottomRight.y);
+		centerPos = (startPostion + endPosition) / 2f;
 		widthGrid = Vector2.Distance(new Vector2(startPostion.x, startPostion.y), new Vector2(endPosition.x, startPostion.y));
 		heightGrid = Vector2.Distance(new Vector2(startPostion.x, startPostion.y), new Vector2(startPostion.x, endPosition.y));
 	}

@@ -180,7 +180,7 @@ public class Level : ScriptableObject
 		string states = string.Empty;
 		foreach (var state in this.states)
 		{
-			states += state.levelDef;
+			states += string.Concat(state.levelDef);
 		}
 		return sizeX + " " + sizeY + " " + states;
 	}

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +39,21 @@ public class PlayTests : SceneTest
 		Scene.Swipe(4, 9, "left");
 		Assert.Equal("__$$__$", Row(9));
 		Assert.Contains("Turns: Turns 1/1", Screen);
+	}
+
+	[Fact]
+	public void WallsFrameAFieldInsetByUnequalOffsets()
+	{
+		Launch();
+		var field = Singleton<GameField>.Instance;
+		(field.isCenterGrid, field.offsetTopLeft, field.offsetBottomRight) = (false, new Vector2(2, 1), Vector2.zero);
+		var walls = Object.FindObjectOfType<CollidersOnCamera>();
+		typeof(CollidersOnCamera).GetMethod("Start", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(walls, null);
+		Vector2 topLeft = Camera.main.ViewportToWorldPoint(new Vector3(0, 1)), bottomRight = Camera.main.ViewportToWorldPoint(new Vector3(1, 0));
+		Assert.Equal(topLeft.x + 2, walls.leftCollider.transform.position.x + walls.colDepth / 2, 3);
+		Assert.Equal(bottomRight.x, walls.rightCollider.transform.position.x - walls.colDepth / 2, 3);
+		Assert.Equal(topLeft.y - 1 + walls.colDepth, walls.topCollider.transform.position.y, 3);
+		Assert.Equal(bottomRight.y, walls.bottomCollider.transform.position.y, 3);
 	}
 
 	[Fact]
