@@ -66,10 +66,10 @@ public class GameField : Singleton<GameField>
 			return;
 		}
 		// The grid spans the camera view inset by the offsets; GetBounds centres on its middle.
-		Vector2 vector = Camera.main.ViewportToWorldPoint(new Vector3(0f, 1f));
-		Vector2 vector2 = Camera.main.ViewportToWorldPoint(new Vector3(1f, 0f));
-		startPostion = new Vector2(vector.x + offsetTopLeft.x, vector.y - offsetTopLeft.y);
-		endPosition = new Vector2(vector2.x - offsetBottomRight.x, vector2.y + offsetBottomRight.y);
+		Vector2 topLeft = Camera.main.ViewportToWorldPoint(new Vector3(0f, 1f));
+		Vector2 bottomRight = Camera.main.ViewportToWorldPoint(new Vector3(1f, 0f));
+		startPostion = new Vector2(topLeft.x + offsetTopLeft.x, topLeft.y - offsetTopLeft.y);
+		endPosition = new Vector2(bottomRight.x - offsetBottomRight.x, bottomRight.y + offsetBottomRight.y);
 		centerPos = (startPostion + endPosition) / 2f;
 		widthGrid = Vector2.Distance(new Vector2(startPostion.x, startPostion.y), new Vector2(endPosition.x, startPostion.y));
 		heightGrid = Vector2.Distance(new Vector2(startPostion.x, startPostion.y), new Vector2(startPostion.x, endPosition.y));
@@ -105,31 +105,30 @@ public class GameField : Singleton<GameField>
 	private BlockController InstantiateBlock(TileTypes typeBlock, Point point)
 	{
 		// A type of value n uses blocksPrefab[n - 1], so no prefab exists for a type of 0.
-		GameObject original = blocksPrefab[(int)(typeBlock - 1)];
-		GameObject gameObject = UnityEngine.Object.Instantiate(original, GetBlockPosition(point), Quaternion.identity) as GameObject;
+		GameObject block = Instantiate(blocksPrefab[(int)typeBlock - 1], GetBlockPosition(point), Quaternion.identity);
 		// With false, the computed grid position becomes a local position inside blockContainer.
-		gameObject.transform.SetParent(blockContainer, false);
-		gameObject.tag = "Block";
-		BlockController component = gameObject.GetComponent<BlockController>();
-		component.typeBlock = typeBlock;
-		component.onBoard = true;
-		return component;
+		block.transform.SetParent(blockContainer, false);
+		block.tag = "Block";
+		BlockController blockController = block.GetComponent<BlockController>();
+		blockController.typeBlock = typeBlock;
+		blockController.onBoard = true;
+		return blockController;
 	}
 
 	public Vector3 GetBlockPosition(Point point)
 	{
 		// This gives the cell centre, with y growing downward. For example, start (0,0), cell 5.12
 		// and point (2,1) give (12.8, -7.68).
-		return new Vector3(startPostion.x + (float)point.x * cellsSize.x + cellsSize.x / 2f, startPostion.y - (float)point.y * cellsSize.y - cellsSize.y / 2f, 0f);
+		return new Vector3(startPostion.x + point.x * cellsSize.x + cellsSize.x / 2f, startPostion.y - point.y * cellsSize.y - cellsSize.y / 2f, 0f);
 	}
 
 	public Vector3 GetBlockScale(Sprite blockSpritePart)
 	{
 		// Scales the sprite to fill one cell. For example, 256 px at 100 ppu is 2.56 units, so a
 		// 5.12 cell gives scale 2.
-		float num = blockSpritePart.textureRect.width / blockSpritePart.pixelsPerUnit;
-		float num2 = blockSpritePart.textureRect.height / blockSpritePart.pixelsPerUnit;
-		return new Vector3(cellsSize.x / num, cellsSize.y / num2);
+		float width = blockSpritePart.textureRect.width / blockSpritePart.pixelsPerUnit;
+		float height = blockSpritePart.textureRect.height / blockSpritePart.pixelsPerUnit;
+		return new Vector3(cellsSize.x / width, cellsSize.y / height);
 	}
 
 	public Point GetPoint(Vector3 pos)
@@ -148,23 +147,23 @@ public class GameField : Singleton<GameField>
 
 	private void LoadLevel()
 	{
-		int @int = PlayerPrefsX.GetInt("selectedLevel", 0);
-		int int2 = PlayerPrefsX.GetInt("indexState", 0);
+		int currentLevel = PlayerPrefsX.GetInt("selectedLevel", 0);
+		int indexState = PlayerPrefsX.GetInt("indexState", 0);
 		observerObjects = new List<BlockController>();
-		int sizeX = Singleton<Levels>.Instance.levels[@int].SizeX;
-		int sizeY = Singleton<Levels>.Instance.levels[@int].SizeY;
-		totalTurn = Singleton<Levels>.Instance.levels[@int].countTurns;
+		int sizeX = Singleton<Levels>.Instance.levels[currentLevel].SizeX;
+		int sizeY = Singleton<Levels>.Instance.levels[currentLevel].SizeY;
+		totalTurn = Singleton<Levels>.Instance.levels[currentLevel].countTurns;
 		// The move count resumes from the saved state index.
-		currentTurn = int2;
-		string[] levelDef = Singleton<Levels>.Instance.levels[@int].states[int2].levelDef;
+		currentTurn = indexState;
+		string[] levelDef = Singleton<Levels>.Instance.levels[currentLevel].states[indexState].levelDef;
 		for (int i = 0; i < sizeY; i++)
 		{
 			for (int j = 0; j < sizeX; j++)
 			{
 				// Columns are stored in sequence. With sizeY 4, column 2 and row 1 give index 9.
 				// Only the first character is read.
-				int num = j * sizeY + i;
-				char c = levelDef[num][0];
+				int index = j * sizeY + i;
+				char c = levelDef[index][0];
 				if (c == Symbols.symbols[0])
 				{
 					continue;
@@ -172,33 +171,27 @@ public class GameField : Singleton<GameField>
 				Point point = new Point(j, i);
 				if (c == Symbols.symbols[1])
 				{
-					BlockController item = InstantiateBlock(TileTypes.Block_1, point);
-					observerObjects.Add(item);
+					observerObjects.Add(InstantiateBlock(TileTypes.Block_1, point));
 				}
 				else if (c == Symbols.symbols[2])
 				{
-					BlockController item2 = InstantiateBlock(TileTypes.Block_2, point);
-					observerObjects.Add(item2);
+					observerObjects.Add(InstantiateBlock(TileTypes.Block_2, point));
 				}
 				else if (c == Symbols.symbols[3])
 				{
-					BlockController item3 = InstantiateBlock(TileTypes.Block_3, point);
-					observerObjects.Add(item3);
+					observerObjects.Add(InstantiateBlock(TileTypes.Block_3, point));
 				}
 				else if (c == Symbols.symbols[4])
 				{
-					BlockController item4 = InstantiateBlock(TileTypes.Block_4, point);
-					observerObjects.Add(item4);
+					observerObjects.Add(InstantiateBlock(TileTypes.Block_4, point));
 				}
 				else if (c == Symbols.symbols[5])
 				{
-					BlockController item5 = InstantiateBlock(TileTypes.Block_5, point);
-					observerObjects.Add(item5);
+					observerObjects.Add(InstantiateBlock(TileTypes.Block_5, point));
 				}
 				else if (c == Symbols.symbols[6])
 				{
-					BlockController item6 = InstantiateBlock(TileTypes.Block_6, point);
-					observerObjects.Add(item6);
+					observerObjects.Add(InstantiateBlock(TileTypes.Block_6, point));
 				}
 			}
 		}
@@ -221,7 +214,7 @@ public class GameField : Singleton<GameField>
 				Singleton<GameField>.Instance.GetPoint(block1.transform.position),
 				Singleton<GameField>.Instance.GetPoint(block2.transform.position)
 			};
-			UnityEngine.Object.FindObjectOfType<Levels>().WriteHint(hint);
+			FindObjectOfType<Levels>().WriteHint(hint);
 		}
 		HintManager.Instance.HideAllHint();
 		// Opposite directions make the blocks trade places. The routine waits only for block2.
@@ -279,45 +272,43 @@ public class GameField : Singleton<GameField>
 			List<List<BlockController>> listRemovedBlock = new List<List<BlockController>>();
 			for (int row = 0; row < grid.GetLength(1); row++)
 			{
-				int i;
-				for (i = 0; i < grid.GetLength(0); i++)
+				for (int col = 0; col < grid.GetLength(0); col++)
 				{
-					if (!(grid[i, row] == null) && grid[i, row].typeBlock != 0)
+					if (grid[col, row] != null && grid[col, row].typeBlock != TileTypes.Empty)
 					{
-						List<BlockController> horizontalLine = GetHorizontalLine(i, row, grid);
+						List<BlockController> horizontalLine = GetHorizontalLine(col, row, grid);
 						if (horizontalLine.Count > 2)
 						{
 							listRemovedBlock.Add(horizontalLine);
 							// Skips the rest of the run so its tail is not listed again as a
 							// shorter line.
-							i += horizontalLine.Count - 1;
+							col += horizontalLine.Count - 1;
 						}
 					}
 				}
 			}
-			for (int num = 0; num < grid.GetLength(0); num++)
+			for (int col = 0; col < grid.GetLength(0); col++)
 			{
-				int j;
-				for (j = 0; j < grid.GetLength(1); j++)
+				for (int row = 0; row < grid.GetLength(1); row++)
 				{
-					if (!(grid[num, j] == null) && grid[num, j].typeBlock != 0)
+					if (grid[col, row] != null && grid[col, row].typeBlock != TileTypes.Empty)
 					{
-						List<BlockController> verticalLine = GetVerticalLine(num, j, grid);
+						List<BlockController> verticalLine = GetVerticalLine(col, row, grid);
 						if (verticalLine.Count > 2)
 						{
 							listRemovedBlock.Add(verticalLine);
-							j += verticalLine.Count - 1;
+							row += verticalLine.Count - 1;
 						}
 					}
 				}
 			}
 			// A block at a horizontal and vertical crossing is in two lists, so DestroyBlock can
 			// run twice on it. Sound plays once per line.
-			foreach (List<BlockController> item in listRemovedBlock)
+			foreach (List<BlockController> line in listRemovedBlock)
 			{
-				foreach (BlockController item2 in item)
+				foreach (BlockController block in line)
 				{
-					item2.DestroyBlock();
+					block.DestroyBlock();
 				}
 				SingletonPrefab<SoundManager>.Instance.PlayExplodeSound();
 			}
@@ -368,7 +359,7 @@ public class GameField : Singleton<GameField>
 		list.Add(grid[col, row]);
 		for (int i = 1; col + i < grid.GetLength(0); i++)
 		{
-			if (!(grid[col + i, row] == null) && grid[col, row].typeBlock == grid[col + i, row].typeBlock)
+			if (grid[col + i, row] != null && grid[col, row].typeBlock == grid[col + i, row].typeBlock)
 			{
 				list.Add(grid[col + i, row]);
 				continue;
@@ -384,7 +375,7 @@ public class GameField : Singleton<GameField>
 		list.Add(grid[col, row]);
 		for (int i = 1; row + i < grid.GetLength(1); i++)
 		{
-			if (!(grid[col, row + i] == null) && grid[col, row].typeBlock == grid[col, row + i].typeBlock)
+			if (grid[col, row + i] != null && grid[col, row].typeBlock == grid[col, row + i].typeBlock)
 			{
 				list.Add(grid[col, row + i]);
 				continue;
