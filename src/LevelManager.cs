@@ -104,14 +104,14 @@ public class LevelManager : Singleton<LevelManager>
 
 	public void SetLevelCompleted(int indexLevel)
 	{
-		PlayerPrefsX.SetInt("levelInfo__" + indexLevel, 1);
+		PlayerPrefsX.SetInt("levelInfo__" + indexLevel, (int)StatusLevel.Complete);
 	}
 
 	public StatusLevel GetLevelStatus(int indexLevel)
 	{
-		// Unsaved levels default to status 0 for the first and 2 for the rest; SetLevelCompleted
-		// writes 1.
-		return (StatusLevel)PlayerPrefsX.GetInt("levelInfo__" + indexLevel, indexLevel == 0 ? 0 : 2);
+		// Unsaved levels default to Open for the first and Locked for the rest; SetLevelCompleted
+		// writes Complete.
+		return (StatusLevel)PlayerPrefsX.GetInt("levelInfo__" + indexLevel, (int)(indexLevel == 0 ? StatusLevel.Open : StatusLevel.Locked));
 	}
 
 	public void UnlockNextLevel()
@@ -129,7 +129,7 @@ public class LevelManager : Singleton<LevelManager>
 
 		if (GetLevelStatus(indexNextLevel) == StatusLevel.Locked)
 		{
-			PlayerPrefsX.SetInt("levelInfo__" + indexNextLevel, 0);
+			PlayerPrefsX.SetInt("levelInfo__" + indexNextLevel, (int)StatusLevel.Open);
 		}
 	}
 
