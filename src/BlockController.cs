@@ -110,7 +110,7 @@ public class BlockController : MonoBehaviour
         // A swipe that began on another block never moves this one.
         if (swipeStart)
         {
-            sbyte left = 0;
+            sbyte x = 0;
             sbyte y = 0;
             switch (g.swipe)
             {
@@ -119,13 +119,13 @@ public class BlockController : MonoBehaviour
                     // once per swipe and only for the swiped direction.
                     if (CanMove(Direction.Left))
                     {
-                        left = -1;
+                        x = -1;
                     }
                     break;
                 case EasyTouch.SwipeType.Right:
                     if (CanMove(Direction.Right))
                     {
-                        left = 1;
+                        x = 1;
                     }
                     break;
                 case EasyTouch.SwipeType.Up:
@@ -145,7 +145,7 @@ public class BlockController : MonoBehaviour
             }
             // At most one axis is nonzero. It is zero when the way is blocked or the swipe is
             // diagonal or another type.
-            input = new Vector2(left, y);
+            input = new Vector2(x, y);
             if (input != Vector2.zero)
             {
                 MoveAction();

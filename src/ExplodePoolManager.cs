@@ -16,7 +16,7 @@ public class ExplodePoolManager : Singleton<ExplodePoolManager>
 
         for (int i = 0; i < amountPooledObj; i++)
         {
-            GameObject obj = (GameObject)Instantiate(explodeBlockPrefab);
+            GameObject obj = Instantiate(explodeBlockPrefab);
             obj.transform.SetParent(parentPool.transform);
 
             obj.transform.eulerAngles = new Vector3(obj.transform.eulerAngles.x, obj.transform.eulerAngles.y, Random.Range(0.0f, 180.0f));
@@ -41,7 +41,7 @@ public class ExplodePoolManager : Singleton<ExplodePoolManager>
 
         if (willGrow)
         {
-            GameObject obj = (GameObject)Instantiate(explodeBlockPrefab);
+            GameObject obj = Instantiate(explodeBlockPrefab);
             obj.transform.SetParent(parentPool.transform);
 
             obj.transform.eulerAngles = new Vector3(obj.transform.eulerAngles.x, obj.transform.eulerAngles.y, Random.Range(0.0f, 180.0f));

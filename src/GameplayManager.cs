@@ -440,12 +440,12 @@ public class GameplayManager : Singleton<GameplayManager>
 	{
 		if (SingletonPrefab<GameConstructor>.Instance.testMode)
 			return;
-		Dictionary<int, Vector3> temporaryList = new Dictionary<int, Vector3>();
+		Dictionary<int, Vector3> savedPositions = new Dictionary<int, Vector3>();
 		foreach (BlockController blockController in Singleton<GameField>.Instance.observerObjects)
 		{
 			if (blockController.onBoard)
-				temporaryList.Add(blockController.GetInstanceID(), blockController.transform.position);
+				savedPositions.Add(blockController.GetInstanceID(), blockController.transform.position);
 		}
-		undoHistoryList.Add(new UndoData { savedTransformDatas = temporaryList, countTurn = Singleton<GameField>.Instance.currentTurn });
+		undoHistoryList.Add(new UndoData { savedTransformDatas = savedPositions, countTurn = Singleton<GameField>.Instance.currentTurn });
 	}
 }

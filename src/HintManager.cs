@@ -68,22 +68,22 @@ public class HintManager : Singleton<HintManager>
 		int indexHint = PlayerPrefsX.GetInt("indexState");
 		int currentLevel = PlayerPrefsX.GetInt("selectedLevel");
 
-		List<Point> block2Positions = JsonConvert
+		List<Point> hintPoints = JsonConvert
 			.DeserializeObject<List<Point>>(Singleton<Levels>.Instance.levels[currentLevel].states[indexHint].hintLevel);
 		// A hint is a pair of cells; the same x means a vertical swap, the same y a horizontal
 		// one, anything else shows nothing.
-		if (block2Positions[0].x == block2Positions[1].x)
+		if (hintPoints[0].x == hintPoints[1].x)
 		{
-			int max = Mathf.Max(block2Positions[0].y, block2Positions[1].y);
+			int max = Mathf.Max(hintPoints[0].y, hintPoints[1].y);
 			// The marker goes half a cell above the higher cell, i.e. on the border between the
 			// two.
-			hintV.transform.position = Singleton<GameField>.Instance.GetBlockPosition(new Point(block2Positions[0].x, max)) + Vector3.up * Singleton<GameField>.Instance.cellsSize.y / 2f;
+			hintV.transform.position = Singleton<GameField>.Instance.GetBlockPosition(new Point(hintPoints[0].x, max)) + Vector3.up * Singleton<GameField>.Instance.cellsSize.y / 2f;
 			hintV.SetActive(true);
 		}
-		else if (block2Positions[0].y == block2Positions[1].y)
+		else if (hintPoints[0].y == hintPoints[1].y)
 		{
-			int max = Mathf.Max(block2Positions[0].x, block2Positions[1].x);
-			hintH.transform.position = Singleton<GameField>.Instance.GetBlockPosition(new Point(max, block2Positions[0].y)) + Vector3.left * Singleton<GameField>.Instance.cellsSize.x / 2f;
+			int max = Mathf.Max(hintPoints[0].x, hintPoints[1].x);
+			hintH.transform.position = Singleton<GameField>.Instance.GetBlockPosition(new Point(max, hintPoints[0].y)) + Vector3.left * Singleton<GameField>.Instance.cellsSize.x / 2f;
 			hintH.SetActive(true);
 		}
 	}

@@ -177,12 +177,12 @@ public class Level : ScriptableObject
 
 	public override string ToString()
 	{
-		string states = string.Empty;
-		foreach (var state in this.states)
+		string cells = string.Empty;
+		foreach (var state in states)
 		{
-			states += string.Concat(state.levelDef);
+			cells += string.Concat(state.levelDef);
 		}
-		return sizeX + " " + sizeY + " " + states;
+		return sizeX + " " + sizeY + " " + cells;
 	}
 }
 
