@@ -93,11 +93,11 @@ public class LevelManager : Singleton<LevelManager>
 
 	private void CheckPrevNextButtonVisible()
 	{
-		prevPageButton.transform.Find("ArrowActive").gameObject.SetActive(!(selectedPage == 0));
-		prevPageButton.transform.Find("ArrowPassive").gameObject.SetActive((selectedPage == 0));
+		prevPageButton.transform.Find("ArrowActive").gameObject.SetActive(selectedPage != 0);
+		prevPageButton.transform.Find("ArrowPassive").gameObject.SetActive(selectedPage == 0);
 
-		nextPageButton.transform.Find("ArrowActive").gameObject.SetActive(!(selectedPage == pagesLevel.Length - 1));
-		nextPageButton.transform.Find("ArrowPassive").gameObject.SetActive((selectedPage == pagesLevel.Length - 1));
+		nextPageButton.transform.Find("ArrowActive").gameObject.SetActive(selectedPage != pagesLevel.Length - 1);
+		nextPageButton.transform.Find("ArrowPassive").gameObject.SetActive(selectedPage == pagesLevel.Length - 1);
 
 	}
 
